@@ -15,6 +15,10 @@ public static class Program
         ["solar-cameras"] = () => Scenes.SolarCameras(),
         ["copy-camera"] = () => Scenes.CopyCamera(),
         ["thickness"] = () => Scenes.Thickness(),
+        ["mouse-look"] = () => Scenes.MouseLook(),
+        ["ypr"] = () => Scenes.Ypr(),
+        ["swim"] = () => Scenes.Swim(),
+        ["surrogate"] = () => Scenes.Surrogate(),
     };
 
     public static int Main(string[] args)
@@ -36,7 +40,8 @@ public static class Scenes
 
     public static T Add<T>(string name, Transform parent = null) where T : Component, new()
     {
-        T component = new GameObject(name).AddComponent<T>();
+        GameObject go = new GameObject(name);
+        T component = go.GetComponent<T>() ?? go.AddComponent<T>();
         component.transform.parent = parent;
         return component;
     }
@@ -180,5 +185,98 @@ public static class Scenes
         }
         Console.WriteLine($"wrote {path} after {frames} frames: {baker.Size}x{baker.Size} pixels, {new FileInfo(path).Length} bytes; Render is now {baker.Render}");
         return baker;
+    }
+
+    /// <summary>Mouse look on a camera alone, under a character body, and under a player machine, all fed
+    /// the same mouse: a drag right and up, a rest, then a long drag up into the pitch clamp.</summary>
+    public static SimpleSmoothMouseLook[] MouseLook()
+    {
+        Engine.Reset();
+        SimpleSmoothMouseLook alone = Add<SimpleSmoothMouseLook>("Camera alone");
+        alone.lockCursor = true;
+        SimpleSmoothMouseLook withBody = Add<SimpleSmoothMouseLook>("Camera", Add<Transform>("Character body"));
+        withBody.characterBody = withBody.transform.parent.gameObject;
+        SimpleSmoothMouseLook withPlayer = Add<SimpleSmoothMouseLook>("Camera", Add<PlayerMachine>("Player").transform);
+        withPlayer.playerMachine = withPlayer.transform.parent.GetComponent<PlayerMachine>();
+        SimpleSmoothMouseLook[] looks = { alone, withBody, withPlayer };
+        foreach ((float x, float y, int frames) in new[] { (0.5f, 0.25f, 30), (0f, 0f, 30), (0f, 20f, 30) })
+        {
+            Input.SetAxis("Mouse X", x);
+            Input.SetAxis("Mouse Y", y);
+            Run(frames);
+            Console.WriteLine($"after {frames} frames of mouse ({x}, {y}); cursor {Cursor.lockState}:");
+            foreach (SimpleSmoothMouseLook look in looks)
+                Console.WriteLine($"  {(look.transform.parent ? look.transform.parent.gameObject.name : look.gameObject.name)}: camera local angles {look.transform.localRotation.eulerAngles}"
+                    + (look.transform.parent ? $", parent yaw {look.transform.parent.rotation.eulerAngles.y:F2}" : "") + $", camera forward {look.transform.forward}, up {look.transform.up}");
+        }
+        return looks;
+    }
+
+    /// <summary>A yaw, pitch, roll chain: the roll transform carries all three turns.</summary>
+    public static YPRController Ypr()
+    {
+        Engine.Reset();
+        YPRController ypr = Add<YPRController>("YPR");
+        ypr.Yaw = Add<Transform>("Yaw", ypr.transform);
+        ypr.Pitch = Add<Transform>("Pitch", ypr.Yaw);
+        ypr.Roll = Add<Transform>("Roll", ypr.Pitch);
+        ypr.SetAngle(90, 30, 10);
+        Console.WriteLine($"SetAngle(90, 30, 10): roll forward {ypr.Roll.forward}, up {ypr.Roll.up}; Quaternion.Euler(30, 90, 10) gives forward {Quaternion.Euler(30, 90, 10) * Vector3.forward}, up {Quaternion.Euler(30, 90, 10) * Vector3.up}");
+        ypr.SetYaw(45);
+        Console.WriteLine($"SetYaw(45): roll forward {ypr.Roll.forward}, up {ypr.Roll.up}; Quaternion.Euler(30, 45, 10) gives forward {Quaternion.Euler(30, 45, 10) * Vector3.forward}, up {Quaternion.Euler(30, 45, 10) * Vector3.up}");
+        return ypr;
+    }
+
+    /// <summary>Two swimmers in a closed 6x6x6 room: one faces a wall at 30 degrees, one faces a wall head-on.</summary>
+    public static Swimming[] Swim()
+    {
+        Engine.Reset();
+        Box("Room", Vector3.zero, new Vector3(6, 6, 6), true);
+        Swimming angled = Add<Swimming>("Angled swimmer");
+        angled.facingCam = Add<Transform>("Camera", angled.transform);
+        angled.facingCam.rotation = Quaternion.Euler(0, 30, 0);
+        Swimming headOn = Add<Swimming>("Head-on swimmer");
+        headOn.facingCam = Add<Transform>("Camera", headOn.transform);
+        headOn.facingCam.rotation = Quaternion.Euler(0, -90, 0);
+        Swimming[] swimmers = { angled, headOn };
+        bool left = false;
+        for (int frame = 1; frame <= 120; frame++)
+        {
+            Run(1);
+            foreach (Swimming swimmer in swimmers)
+            {
+                Vector3 p = swimmer.transform.position;
+                left |= Mathf.Max(Mathf.Max(Math.Abs(p.x), Math.Abs(p.y)), Math.Abs(p.z)) >= 3;
+                if (frame % 20 == 0)
+                    Console.WriteLine($"frame {frame}: {swimmer.gameObject.name} at {p}");
+            }
+        }
+        Console.WriteLine($"a swimmer left the room: {left}");
+        return swimmers;
+    }
+
+    /// <summary>Two surrogates under a level swap themselves for prefabs: one set directly, one loaded by path.</summary>
+    public static Transform Surrogate()
+    {
+        Engine.Reset();
+        Transform level = Add<Transform>("Level");
+        level.position = new Vector3(10, 0, 0);
+        GameObject tree = new GameObject("Tree");
+        tree.SetActive(false);
+        GameObject rock = new GameObject("Rock");
+        rock.SetActive(false);
+        Resources.Add("Prefabs/Rock", rock);
+        PrefabSurrogate direct = Add<PrefabSurrogate>("Tree surrogate", level);
+        direct.transform.position = new Vector3(11, 0, 2);
+        direct.transform.rotation = Quaternion.Euler(0, 45, 0);
+        direct.prefab = tree;
+        PrefabSurrogate byPath = Add<PrefabSurrogate>("Rock surrogate", level);
+        byPath.transform.position = new Vector3(8, 1, -3);
+        byPath.path = "Prefabs/Rock";
+        Run(1);
+        Console.WriteLine($"surrogates left: {(bool)direct}, {(bool)byPath}");
+        foreach (Transform child in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == level))
+            Console.WriteLine($"under {level.gameObject.name}: {child.gameObject.name}, active {child.gameObject.activeSelf}, position {child.position}, rotation {child.rotation.eulerAngles}");
+        return level;
     }
 }

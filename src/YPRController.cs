@@ -17,8 +17,7 @@ public class YPRController : MonoBehaviour
 
     }
     /// <summary>
-    /// Each setter writes world rotation, so every transform gets only its own axis whatever its
-    /// parent does.
+    /// Each setter writes local rotation, so every transform adds its own axis to its parent's turn.
     /// </summary>
     public void SetAngle(float Y, float P, float R)
     {
@@ -29,16 +28,16 @@ public class YPRController : MonoBehaviour
 
     public void SetYaw(float Y)
     {
-        Yaw.rotation = Quaternion.Euler(0, Y, 0);
+        Yaw.localRotation = Quaternion.Euler(0, Y, 0);
     }
 
     public void SetPitch(float P)
     {
-        Pitch.rotation = Quaternion.Euler(P, 0, 0);
+        Pitch.localRotation = Quaternion.Euler(P, 0, 0);
     }
 
     public void SetRoll(float R)
     {
-        Roll.rotation = Quaternion.Euler(0, 0, R);
+        Roll.localRotation = Quaternion.Euler(0, 0, R);
     }
 }

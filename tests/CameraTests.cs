@@ -7,6 +7,14 @@ using Xunit;
 // The engine stand-in is static, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+public static class Near
+{
+    public static void Equal(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < tolerance, $"expected {expected}, got {actual}");
+    }
+}
+
 public class CameraTests
 {
     static float[] Apply(Matrix4x4 m, Vector3 p)
@@ -19,7 +27,7 @@ public class CameraTests
     {
         EclipseCam eclipse = Scenes.Eclipse();
 
-        Assert.Equal(0, Vector3.Distance(new Vector3(0, -0.6f, 0.8f), eclipse.transform.forward), 4);
+        Near.Equal(new Vector3(0, -0.6f, 0.8f), eclipse.transform.forward);
         Assert.Equal(10, eclipse.GetComponent<Camera>().farClipPlane, 4);
     }
 

@@ -122,6 +122,8 @@ namespace UnityEngine
         internal override void Remove()
         {
             base.Remove();
+            foreach (Component component in components)
+                component.destroyed = true;
             foreach (Transform child in transform.children.ToList())
                 child.gameObject.Remove();
             transform.SetParent(null, false);
