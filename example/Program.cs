@@ -19,6 +19,7 @@ public static class Program
         ["ypr"] = () => Scenes.Ypr(),
         ["swim"] = () => Scenes.Swim(),
         ["surrogate"] = () => Scenes.Surrogate(),
+        ["triangles"] = () => Scenes.Triangles(),
     };
 
     public static int Main(string[] args)
@@ -278,5 +279,48 @@ public static class Scenes
         foreach (Transform child in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == level))
             Console.WriteLine($"under {level.gameObject.name}: {child.gameObject.name}, active {child.gameObject.activeSelf}, position {child.position}, rotation {child.rotation.eulerAngles}");
         return level;
+    }
+
+    public static readonly Vector3 RoomCentre = new Vector3(20, 5, -10);
+
+    /// <summary>A finder scans a turned 8x8x8 room's triangles, spawns a tank of 20 boids, and they wander
+    /// inside for a minute.</summary>
+    public static TriangleTank Triangles()
+    {
+        Engine.Reset();
+        UnityEngine.Random.InitState(7);
+        MeshCollider room = Box("Room", RoomCentre, new Vector3(8, 8, 8), true);
+        room.transform.rotation = Quaternion.Euler(0, 30, 0);
+        TriangleTank tankPrefab = Add<TriangleTank>("Tank");
+        tankPrefab.gameObject.SetActive(false);
+        tankPrefab.BoidPrefab = Add<ModernBoid>("Boid");
+        tankPrefab.BoidPrefab.RandomWalkPowerRads = 0.2f;
+        tankPrefab.BoidPrefab.gameObject.SetActive(false);
+        TriangleFinder finder = Add<TriangleFinder>("Finder");
+        finder.transform.position = RoomCentre;
+        finder.TankPrefab = tankPrefab;
+        int frames = 0;
+        while (finder.Scanning)
+        {
+            Run(1);
+            frames++;
+        }
+        TriangleTank tank = UnityEngine.Object.FindObjectsOfType<TriangleTank>().Single();
+        Console.WriteLine($"found {tank.Triangles.Count} triangles; the scan stopped at frame {frames}");
+        foreach (Triangle t in tank.Triangles)
+            Console.WriteLine($"  {t.p0} {t.p1} {t.p2} normal {t.Normal}, facing the centre: {Vector3.Dot(t.Normal, RoomCentre - t.p0) > 0}");
+        Run(1);
+        Console.WriteLine($"tank at {tank.transform.position} with {tank.Boids.Count} boids");
+        Run(3600);
+        int inside = tank.Boids.Count(b => Inside(room.transform, b.transform.position));
+        Console.WriteLine($"after a minute: {inside} of {tank.Boids.Count} boids inside the room, farthest {tank.Boids.Max(b => Vector3.Distance(b.transform.position, RoomCentre)):F2} from the centre, "
+            + $"mean {tank.Boids.Average(b => Vector3.Distance(b.transform.position, RoomCentre)):F2}");
+        return tank;
+    }
+
+    public static bool Inside(Transform box, Vector3 point)
+    {
+        Vector3 p = box.InverseTransformPoint(point);
+        return Mathf.Max(Mathf.Max(Math.Abs(p.x), Math.Abs(p.y)), Math.Abs(p.z)) < 0.5f;
     }
 }

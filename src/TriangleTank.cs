@@ -45,6 +45,9 @@ public class TriangleTank : MonoBehaviour
       // Wraps the index into range; the Count guard keeps an empty list from looping forever.
       while (Triangles.Count > 0 && triangleNumber >= Triangles.Count)
         triangleNumber -= Triangles.Count;
+
+      if (Triangles.Count > 0)
+        CheckTriangle(Triangles[triangleNumber], debug);
     }
   }
 
