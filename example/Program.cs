@@ -20,6 +20,8 @@ public static class Program
         ["swim"] = () => Scenes.Swim(),
         ["surrogate"] = () => Scenes.Surrogate(),
         ["triangles"] = () => Scenes.Triangles(),
+        ["puzzlefish"] = () => Scenes.Puzzlefish(),
+        ["puzzlefish-wall"] = () => Scenes.PuzzlefishWall(),
     };
 
     public static int Main(string[] args)
@@ -322,5 +324,109 @@ public static class Scenes
     {
         Vector3 p = box.InverseTransformPoint(point);
         return Mathf.Max(Mathf.Max(Math.Abs(p.x), Math.Abs(p.y)), Math.Abs(p.z)) < 0.5f;
+    }
+
+    /// <summary>An inactive fish prefab: motion, breeding and genome.</summary>
+    public static PuzzlefishMotion FishPrefab()
+    {
+        PuzzlefishMotion fish = Add<PuzzlefishMotion>("Fish");
+        fish.MaxVelocity = 2;
+        fish.gameObject.AddComponent<PuzzlefishBreeding>();
+        fish.gameObject.AddComponent<Genome>();
+        fish.gameObject.SetActive(false);
+        return fish;
+    }
+
+    public static PuzzlefishSimulation Swarm(string name, int startingFish, int maxFish, float spawnTime)
+    {
+        PuzzlefishSimulation swarm = Add<PuzzlefishSimulation>(name);
+        swarm.BoidPrefab = FishPrefab();
+        swarm.StartingFish = startingFish;
+        swarm.MaxFish = maxFish;
+        swarm.SpawnTime = spawnTime;
+        swarm.SpawnRadius = 3;
+        swarm.ContainmentRamp = 2;
+        swarm.ContainmentStrength = 4;
+        return swarm;
+    }
+
+    static Genome Parent(string name, float[] a, float[] b)
+    {
+        Genome parent = Add<Genome>(name);
+        parent.AllelesA = a;
+        parent.AllelesB = b;
+        return parent;
+    }
+
+    static string Genes(PuzzlefishMotion fish)
+    {
+        Genome genome = fish.GetComponent<Genome>();
+        return $"[{string.Join(", ", genome.AllelesA)}] [{string.Join(", ", genome.AllelesB)}]";
+    }
+
+    /// <summary>A swarm spawns wild fish bred from a mother and father, culls to MaxFish and keeps its fish
+    /// near; then a fish is adopted, one detached and one killed. A quiet swarm has no timer and no father.</summary>
+    public static (PuzzlefishSimulation swarm, PuzzlefishSimulation quiet, PuzzlefishMotion removed, PuzzlefishMotion killed, float farthest) Puzzlefish()
+    {
+        Engine.Reset();
+        UnityEngine.Random.InitState(3);
+        PuzzlefishSimulation swarm = Swarm("Swarm", 5, 8, 0.5f);
+        swarm.mother = Parent("Mother", new float[] { 1, 2, 3 }, new float[] { 4, 5, 6 });
+        swarm.father = Parent("Father", new float[] { 7, 8, 9 }, new float[] { 10, 11, 12 });
+        PuzzlefishSimulation quiet = Swarm("Quiet swarm", 3, 8, 0);
+        quiet.transform.position = new Vector3(50, 0, 0);
+        quiet.mother = swarm.mother;
+        float farthest = 0;
+        for (int frame = 1; frame <= 240; frame++)
+        {
+            Run(1);
+            farthest = Mathf.Max(farthest, swarm.Fish.Max(f => Vector3.Distance(f.transform.position, swarm.transform.position)));
+            if (frame % 30 == 0)
+                Console.WriteLine($"{frame * Frame:F2} s: {swarm.Fish.Count} fish, OpenSlots {swarm.OpenSlots}; quiet swarm {quiet.Fish.Count} fish");
+        }
+        Console.WriteLine("wild fish genes (mother gives 1|4, 2|5, 3|6; father 7|10, 8|11, 9|12):");
+        foreach (PuzzlefishMotion fish in swarm.Fish)
+            Console.WriteLine($"  {Genes(fish)}");
+        Console.WriteLine($"quiet swarm (no father) fish genes: {Genes(quiet.Fish[0])}");
+        Console.WriteLine($"greatest distance of a fish from the swarm: {farthest:F2} (SpawnRadius 3 + ramp 2)");
+        PuzzlefishMotion stray = UnityEngine.Object.Instantiate(swarm.BoidPrefab);
+        swarm.AddFish(stray);
+        swarm.AddFish(UnityEngine.Object.Instantiate(swarm.BoidPrefab));
+        Console.WriteLine($"adopted two fish: {swarm.Fish.Count} fish, OpenSlots {swarm.OpenSlots}, the stray's owner {stray.Owner.gameObject.name}");
+        for (int i = 0; i < 2; i++)
+        {
+            Run(1);
+            Console.WriteLine($"a frame later: {swarm.Fish.Count} fish, OpenSlots {swarm.OpenSlots}");
+        }
+        PuzzlefishMotion removed = swarm.RemoveFish(swarm.Fish[0]), killed = swarm.Fish[0];
+        swarm.KillFish(killed);
+        Run(1);
+        Console.WriteLine($"removed one and killed one: {swarm.Fish.Count} fish; the removed fish has owner {(removed.Owner ? removed.Owner.gameObject.name : "none")} and is alive: {(bool)removed}; the killed fish is alive: {(bool)killed}");
+        return (swarm, quiet, removed, killed, farthest);
+    }
+
+    /// <summary>A wall at the origin facing up pushes resting fish at four heights: within Radius 5, in the
+    /// ramp, beyond it, and behind the wall.</summary>
+    public static PuzzlefishWall PuzzlefishWall()
+    {
+        Engine.Reset();
+        PuzzlefishSimulation swarm = Swarm("Swarm", 0, 10, 0);
+        swarm.SpawnRadius = 100;
+        PuzzlefishWall wall = Add<PuzzlefishWall>("Wall");
+        wall.Owner = swarm;
+        wall.normalVector = Vector3.up;
+        wall.Radius = 5;
+        wall.Ramp = 2;
+        wall.Strength = 60;
+        foreach (float height in new[] { 2f, 6f, 8f, -1f })
+        {
+            PuzzlefishMotion fish = swarm.AddFish(UnityEngine.Object.Instantiate(swarm.BoidPrefab));
+            fish.transform.position = new Vector3(0, height, 0);
+            fish.Velocity = Vector3.zero;
+        }
+        Run(1);
+        foreach (PuzzlefishMotion fish in swarm.Fish)
+            Console.WriteLine($"fish {Math3d.SignedDistancePlanePoint(wall.normalVector, wall.transform.position, fish.transform.position):F2} from the wall: velocity along the normal 0 before, {Vector3.Dot(fish.Velocity, wall.normalVector):F2} after a frame");
+        return wall;
     }
 }
