@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using AX;
+using AX.Generators;
 using UnityEngine;
 
 public static class Program
@@ -22,6 +24,9 @@ public static class Program
         ["triangles"] = () => Scenes.Triangles(),
         ["puzzlefish"] = () => Scenes.Puzzlefish(),
         ["puzzlefish-wall"] = () => Scenes.PuzzlefishWall(),
+        ["mesh-switcher"] = () => Scenes.MeshSwitcher(),
+        ["mesh-selector"] = () => Scenes.MeshSelector(),
+        ["mesh-repeater"] = () => Scenes.MeshRepeater(),
     };
 
     public static int Main(string[] args)
@@ -278,7 +283,7 @@ public static class Scenes
         byPath.path = "Prefabs/Rock";
         Run(1);
         Console.WriteLine($"surrogates left: {(bool)direct}, {(bool)byPath}");
-        foreach (Transform child in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == level))
+        foreach (Transform child in Children(level))
             Console.WriteLine($"under {level.gameObject.name}: {child.gameObject.name}, active {child.gameObject.activeSelf}, position {child.position}, rotation {child.rotation.eulerAngles}");
         return level;
     }
@@ -318,6 +323,11 @@ public static class Scenes
         Console.WriteLine($"after a minute: {inside} of {tank.Boids.Count} boids inside the room, farthest {tank.Boids.Max(b => Vector3.Distance(b.transform.position, RoomCentre)):F2} from the centre, "
             + $"mean {tank.Boids.Average(b => Vector3.Distance(b.transform.position, RoomCentre)):F2}");
         return tank;
+    }
+
+    public static Transform[] Children(Transform parent)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == parent).ToArray();
     }
 
     public static bool Inside(Transform box, Vector3 point)
@@ -428,5 +438,169 @@ public static class Scenes
         foreach (PuzzlefishMotion fish in swarm.Fish)
             Console.WriteLine($"fish {Math3d.SignedDistancePlanePoint(wall.normalVector, wall.transform.position, fish.transform.position):F2} from the wall: velocity along the normal 0 before, {Vector3.Dot(fish.Velocity, wall.normalVector):F2} after a frame");
         return wall;
+    }
+
+    // The node host's part: a node's parametric object, raw mesh outputs, links, polls and generate.
+    public static T Node<T>(string name) where T : Generator3D, new()
+    {
+        return (T)new AXParametricObject(name, new T()).generator;
+    }
+
+    public static AXParameter Output(string name, AXParameter.DataType type, params string[] meshes)
+    {
+        AXParameter output = new AXParametricObject(name, null).addParameter(new AXParameter(type, AXParameter.ParameterType.Output, "Output"));
+        output.meshes = meshes.Select(m => new AXMesh { mesh = new Mesh { name = m }, mat = new Material { name = "Plain" } }).ToList();
+        return output;
+    }
+
+    public static void Link(Generator3D node, string input, AXParameter output)
+    {
+        node.parametricObject.getParameter(input).DependsOn = output;
+    }
+
+    public static void Set(Generator3D node, string name, float value)
+    {
+        AXParameter parameter = node.parametricObject.getParameter(name);
+        parameter.boolval = value != 0;
+        parameter.intval = (int)value;
+        parameter.FloatVal = value;
+    }
+
+    public static GameObject Generate(Generator3D node, bool makeGameObjects = false)
+    {
+        node.pollInputParmetersAndSetUpLocalReferences();
+        node.pollControlValuesFromParmeters();
+        node.P_Output.meshes = null;
+        return node.generate(makeGameObjects, node.parametricObject, false);
+    }
+
+    static string Describe(List<AXMesh> meshes)
+    {
+        return meshes == null ? "nothing" : string.Join(", ", meshes.Select(m => $"{m.mesh.name} ({m.mat.name}) at {AXUtilities.GetPosition(m.transMatrix)}"
+            + $" turned {AXUtilities.QuaternionFromMatrix(m.transMatrix).eulerAngles} scaled {AXUtilities.GetScale(m.transMatrix)}"));
+    }
+
+    /// <summary>A switcher passes on the meshes of A or B; one with its chosen input unlinked outputs nothing.</summary>
+    public static (MeshSwitcher switcher, GameObject made, MeshSwitcher unlinked) MeshSwitcher()
+    {
+        Engine.Reset();
+        MeshSwitcher switcher = Node<MeshSwitcher>("Switcher");
+        Link(switcher, "Mesh A", Output("Source A", AXParameter.DataType.Mesh, "Cube"));
+        Link(switcher, "Mesh B", Output("Source B", AXParameter.DataType.Mesh, "Cone", "Cylinder"));
+        Set(switcher, "A/B", 1);
+        Generate(switcher);
+        Console.WriteLine($"A/B true: {Describe(switcher.P_Output.meshes)}");
+        Set(switcher, "A/B", 0);
+        GameObject made = Generate(switcher, true);
+        Console.WriteLine($"A/B false: {Describe(switcher.P_Output.meshes)}; copies, not the source's own: {switcher.P_Output.meshes[0] != switcher.parametricObject.getParameter("Mesh B").DependsOn.meshes[0]}");
+        Console.WriteLine($"with makeGameObjects: {made.name} holding {string.Join(", ", Children(made.transform).Select(t => t.gameObject.name + " at " + t.position))}");
+        MeshSwitcher unlinked = Node<MeshSwitcher>("Unlinked switcher");
+        Link(unlinked, "Mesh A", Output("Source A", AXParameter.DataType.Mesh, "Cube"));
+        Generate(unlinked);
+        Console.WriteLine($"A/B false with Mesh B unlinked: {Describe(unlinked.P_Output.meshes)}");
+        return (switcher, made, unlinked);
+    }
+
+    /// <summary>A mesh list of three slots: 0 a cube, 1 a cone and a cylinder, 2 left empty. Where game
+    /// objects are made, each source is a switcher passing a raw output on.</summary>
+    public static MeshList ThreeSlotList(bool sourceNodes)
+    {
+        MeshList list = Node<MeshList>("Mesh List");
+        list.getListMeshInputParameter(2, true);
+        AXParameter[] sources = { Output("Cube source", AXParameter.DataType.Mesh, "Cube"), Output("Cone source", AXParameter.DataType.Mesh, "Cone", "Cylinder") };
+        for (int i = 0; i < 2; i++)
+        {
+            if (sourceNodes)
+            {
+                MeshSwitcher switcher = Node<MeshSwitcher>(sources[i].parametricObject.Name);
+                Link(switcher, "Mesh A", sources[i]);
+                Set(switcher, "A/B", 1);
+                Generate(switcher);
+                sources[i] = switcher.P_Output;
+            }
+            list.getListMeshInputParameter(i, false).DependsOn = sources[i];
+        }
+        return list;
+    }
+
+    /// <summary>A selector picks slots of the list by index and by seed, overrides their material, and an
+    /// old selector's parameter "Selected Mesh" is renamed.</summary>
+    public static (MeshSelector selector, MeshSelector old) MeshSelector()
+    {
+        Engine.Reset();
+        MeshList list = ThreeSlotList(false);
+        MeshSelector selector = Node<MeshSelector>("Selector");
+        Link(selector, "Mesh List", list.P_Output);
+        foreach (int index in new[] { 1, 0, 2, 3, -1 })
+        {
+            Set(selector, "SelectedMesh", index);
+            Generate(selector);
+            Console.WriteLine($"SelectedMesh {index}: {Describe(selector.P_Output.meshes)}");
+        }
+        Set(selector, "Random Selection", 1);
+        foreach (int seed in new[] { 0, 1, 2, 3, 4, 3 })
+        {
+            Set(selector, "SelectedMesh", seed);
+            Generate(selector);
+            Console.WriteLine($"Random Selection, seed {seed}: {Describe(selector.P_Output.meshes)}");
+        }
+        Set(selector, "Random Selection", 0);
+        Set(selector, "SelectedMesh", 1);
+        AXParameter gold = Output("Gold", AXParameter.DataType.MaterialTool);
+        gold.parametricObject.axMat = new AXMaterial { mat = new Material { name = "Gold" } };
+        Link(selector, "Override Material", gold);
+        Generate(selector);
+        Console.WriteLine($"SelectedMesh 1, Override Material linked: {Describe(selector.P_Output.meshes)}");
+        MeshSelector old = Node<MeshSelector>("Old selector");
+        Link(old, "Mesh List", list.P_Output);
+        old.parametricObject.getParameter("SelectedMesh").Name = "Selected Mesh";
+        Set(old, "Selected Mesh", 1);
+        Generate(old);
+        Console.WriteLine($"old selector with \"Selected Mesh\" 1: renamed to \"{old.P_SelectedMesh.Name}\", {Describe(old.P_Output.meshes)}");
+        return (selector, old);
+    }
+
+    public static MeshRepeater Repeater(MeshList list)
+    {
+        MeshRepeater repeater = Node<MeshRepeater>("Repeater");
+        Link(repeater, "Mesh List", list.P_Output);
+        Set(repeater, "Repeat", 2);
+        return repeater;
+    }
+
+    /// <summary>A repeater copies the list twice along X, then with each of its options in turn, and last
+    /// as game objects.</summary>
+    public static (MeshRepeater repeater, GameObject made) MeshRepeater()
+    {
+        Engine.Reset();
+        MeshRepeater repeater = Repeater(ThreeSlotList(true));
+        JitterTool jitter = Node<JitterTool>("Jitter");
+        jitter.perlinScale = 0.37f;
+        jitter.x = 1;
+        AXParameter jitterOutput = jitter.parametricObject.addParameter(new AXParameter(AXParameter.DataType.JitterTool, AXParameter.ParameterType.Output, "Output"));
+        foreach ((string title, string[] names, float[] values) in new[] {
+            ("Repeat 2, Step X 5", new string[0], new float[0]),
+            ("Ignore Empty Entries", new[] { "Ignore Empty Entries" }, new[] { 1f }),
+            ("Max Nodes 2", new[] { "Max Nodes" }, new[] { 2f }),
+            ("Radius 10, Step Angle 90, Step X 0", new[] { "Radius", "Step Angle", "Step X" }, new[] { 10f, 90, 0 }),
+            ("Step Rot Y 30, Step Scale X 0.5", new[] { "Step Rot Y", "Step Scale X" }, new[] { 30, 0.5f }),
+            ("Random Selection, Random Seed 3", new[] { "Random Selection", "Random Seed" }, new[] { 1f, 3 }),
+            ("Jitter Translation (Perlin scale 0.37, x 1)", new[] { "Jitter Translation" }, new float[0]) })
+        {
+            Link(repeater, "Jitter Translation", names.Contains("Jitter Translation") ? jitterOutput : null);
+            Dictionary<string, float> before = names.Take(values.Length).ToDictionary(n => n, n => repeater.parametricObject.getParameter(n).FloatVal + repeater.parametricObject.getParameter(n).intval);
+            for (int i = 0; i < values.Length; i++)
+                Set(repeater, names[i], values[i]);
+            Generate(repeater);
+            Console.WriteLine($"{title}:\n  {Describe(repeater.P_Output.meshes).Replace("), ", ")\n  ")}");
+            foreach (var pair in before)
+                Set(repeater, pair.Key, pair.Value);
+        }
+        Link(repeater, "Jitter Translation", null);
+        GameObject made = Generate(repeater, true);
+        Console.WriteLine($"with makeGameObjects: {made.name} holding");
+        foreach (Transform child in Children(made.transform))
+            Console.WriteLine($"  {child.gameObject.name} (consumerAddress {child.GetComponent<AXGameObject>().consumerAddress}) at {child.position}");
+        return (repeater, made);
     }
 }

@@ -52,7 +52,7 @@ public class ControlTests
     public void SurrogatesSwapThemselvesForPrefabsSetOrLoadedByPath()
     {
         Transform level = Scenes.Surrogate();
-        Transform[] copies = Object.FindObjectsOfType<Transform>().Where(t => t.parent == level).ToArray();
+        Transform[] copies = Scenes.Children(level);
 
         Assert.Empty(Object.FindObjectsOfType<PrefabSurrogate>());
         Assert.Equal(new[] { "Tree(Clone)", "Rock(Clone)" }, copies.Select(t => t.gameObject.name));

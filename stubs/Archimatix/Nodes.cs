@@ -91,7 +91,7 @@ namespace AX
             GameObject parent = ArchimatixUtils.createAXGameObject(Name, this, string.Empty);
             foreach (AXMesh mesh in meshes)
             {
-                GameObject child = new GameObject(Name);
+                GameObject child = new GameObject(mesh.mesh.name);
                 child.AddComponent<MeshRenderer>().sharedMaterial = mesh.mat;
                 child.transform.localPosition = AXUtilities.GetPosition(mesh.transMatrix);
                 child.transform.localRotation = AXUtilities.QuaternionFromMatrix(mesh.transMatrix);
