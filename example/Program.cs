@@ -573,7 +573,7 @@ public static class Scenes
     public static (MeshRepeater repeater, GameObject made) MeshRepeater()
     {
         Engine.Reset();
-        MeshRepeater repeater = Repeater(ThreeSlotList(true));
+        MeshList list = ThreeSlotList(true);
         JitterTool jitter = Node<JitterTool>("Jitter");
         jitter.perlinScale = 0.37f;
         jitter.x = 1;
@@ -585,18 +585,17 @@ public static class Scenes
             ("Radius 10, Step Angle 90, Step X 0", new[] { "Radius", "Step Angle", "Step X" }, new[] { 10f, 90, 0 }),
             ("Step Rot Y 30, Step Scale X 0.5", new[] { "Step Rot Y", "Step Scale X" }, new[] { 30, 0.5f }),
             ("Random Selection, Random Seed 3", new[] { "Random Selection", "Random Seed" }, new[] { 1f, 3 }),
-            ("Jitter Translation (Perlin scale 0.37, x 1)", new[] { "Jitter Translation" }, new float[0]) })
+            ("Jitter Translation (Perlin scale 0.37, x 1)", new string[0], null) })
         {
-            Link(repeater, "Jitter Translation", names.Contains("Jitter Translation") ? jitterOutput : null);
-            Dictionary<string, float> before = names.Take(values.Length).ToDictionary(n => n, n => repeater.parametricObject.getParameter(n).FloatVal + repeater.parametricObject.getParameter(n).intval);
-            for (int i = 0; i < values.Length; i++)
-                Set(repeater, names[i], values[i]);
-            Generate(repeater);
-            Console.WriteLine($"{title}:\n  {Describe(repeater.P_Output.meshes).Replace("), ", ")\n  ")}");
-            foreach (var pair in before)
-                Set(repeater, pair.Key, pair.Value);
+            MeshRepeater options = Repeater(list);
+            if (values == null)
+                Link(options, "Jitter Translation", jitterOutput);
+            for (int i = 0; i < names.Length; i++)
+                Set(options, names[i], values[i]);
+            Generate(options);
+            Console.WriteLine($"{title}:\n  {Describe(options.P_Output.meshes).Replace("), ", ")\n  ")}");
         }
-        Link(repeater, "Jitter Translation", null);
+        MeshRepeater repeater = Repeater(list);
         GameObject made = Generate(repeater, true);
         Console.WriteLine($"with makeGameObjects: {made.name} holding");
         foreach (Transform child in Children(made.transform))

@@ -13,7 +13,6 @@ namespace UnityEngine
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public override string ToString() { return $"({x:F2}, {y:F2})"; }
     }
 
     public struct Vector3
@@ -159,8 +158,6 @@ namespace UnityEngine
             Vector3 t = 2 * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
         }
-
-        public override string ToString() { return $"({x:F3}, {y:F3}, {z:F3}, {w:F3})"; }
     }
 
     /// <summary>Row-major 4x4 matrix; columns hold the basis and translation, as Unity's.</summary>

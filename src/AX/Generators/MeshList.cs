@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace AX.Generators{
 	/// <summary>
@@ -11,12 +10,6 @@ namespace AX.Generators{
 		public MeshList():base () {}
 
 
-		public override void initGUIColor() {
-			this.GUIColor=new Color32(137, 194, 137, 255);
-			this.GUIColorPro=new Color32(137, 225, 137, 255);
-			this.ThumbnailColor=new Color(0f, 0.31f, 0.376f);
-		}
-		
 		public override void init_parametricObject () {
 			base.init_parametricObject();
 			this.P_Output=this.parametricObject.addParameter(new AXParameter(AXParameter.DataType.Mesh, AXParameter.ParameterType.Output, "Output Mesh"));
