@@ -268,8 +268,8 @@ namespace UnityEngine
         public static void InitState(int seed) { generator = new System.Random(seed); }
 
         public static int Range(int min, int max) { return min >= max ? min : generator.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
-        public static float value { get { return (float)generator.NextDouble(); } }
+        public static float Range(float min, float max) { return min + value * (max - min); }
+        public static float value { get { return (float)(generator.Next() / (double)(int.MaxValue - 1)); } }
 
         public static Vector3 onUnitSphere
         {
