@@ -239,7 +239,7 @@ public static class Scenes
     public static Swimming[] Swim()
     {
         Engine.Reset();
-        Box("Room", Vector3.zero, new Vector3(6, 6, 6), true);
+        Transform room = Box("Room", Vector3.zero, new Vector3(6, 6, 6), true).transform;
         Swimming angled = Add<Swimming>("Angled swimmer");
         angled.facingCam = Add<Transform>("Camera", angled.transform);
         angled.facingCam.rotation = Quaternion.Euler(0, 30, 0);
@@ -254,7 +254,7 @@ public static class Scenes
             foreach (Swimming swimmer in swimmers)
             {
                 Vector3 p = swimmer.transform.position;
-                left |= Mathf.Max(Mathf.Max(Math.Abs(p.x), Math.Abs(p.y)), Math.Abs(p.z)) >= 3;
+                left |= !Inside(room, p);
                 if (frame % 20 == 0)
                     Console.WriteLine($"frame {frame}: {swimmer.gameObject.name} at {p}");
             }

@@ -26,7 +26,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+            GameObject source = GameObjectOf(original);
             Dictionary<object, object> copies = new Dictionary<object, object>();
             GameObject copy = Copy(source, null, copies);
             copy.SetActive(true);
@@ -52,18 +52,19 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             T copy = Instantiate(original);
-            Transform t = copy is GameObject go ? go.transform : ((Component)(Object)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
+            GameObjectOf(copy).transform.position = position;
+            GameObjectOf(copy).transform.rotation = rotation;
             return copy;
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             T copy = Instantiate(original);
-            (copy is GameObject go ? go.transform : ((Component)(Object)copy).transform).SetParent(parent, false);
+            GameObjectOf(copy).transform.SetParent(parent, false);
             return copy;
         }
+
+        static GameObject GameObjectOf(Object o) { return o as GameObject ?? ((Component)o).gameObject; }
 
         static GameObject Copy(GameObject source, Transform parent, Dictionary<object, object> copies)
         {
