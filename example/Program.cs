@@ -428,7 +428,7 @@ public static class Scenes
         wall.Radius = 5;
         wall.Ramp = 2;
         wall.Strength = 60;
-        foreach (float height in new[] { 2f, 6f, 8f, -1f })
+        foreach (float height in new[] { 2f, 5.5f, 6f, 8f, -1f })
         {
             PuzzlefishMotion fish = swarm.AddFish(UnityEngine.Object.Instantiate(swarm.BoidPrefab));
             fish.transform.position = new Vector3(0, height, 0);

@@ -191,7 +191,7 @@ public class Triangle
   }
   public override int GetHashCode()
   {
-    return Points.GetHashCode() ^ Normal.GetHashCode();
+    return Points[0].GetHashCode() ^ Points[1].GetHashCode() ^ Points[2].GetHashCode() ^ Normal.GetHashCode();
   }
   public static bool operator !=(Triangle x, Triangle y)
   {

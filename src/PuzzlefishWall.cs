@@ -13,7 +13,7 @@ public class PuzzlefishWall : MonoBehaviour {
     public float Radius = 5;
     /// <summary>
     /// the Ramp of the force at which the plane will push the fish away.
-    /// AKA when the distance is equal to Radius, the strength of the plane to fish is equal to 0, and when the distance is equal to Radius + Ramp, the strength of the plane vs fish is equal to Strength.
+    /// AKA when the distance is equal to Radius, the strength of the plane to fish is equal to Strength, and when the distance is equal to Radius + Ramp, the strength of the plane vs fish is equal to 0.
     /// </summary>
     public float Ramp = 2;
     /// <summary>
@@ -42,10 +42,10 @@ public class PuzzlefishWall : MonoBehaviour {
                 }
                 else
                 {
-                    // Linear ramp: with Radius 5, Ramp 2 and distance 6, the fish gets half of
-                    // Strength. With Ramp 0 this branch never runs, so there is no division by
+                    // Linear ramp down from full Strength at Radius: with Radius 5, Ramp 2 and
+                    // distance 6, the fish gets half of Strength. With Ramp 0 this branch never runs, so there is no division by
                     // zero.
-                    fish.ApplyImpulse(fish.transform.position + normalVector, Strength * ((distance - Radius) / Ramp));
+                    fish.ApplyImpulse(fish.transform.position + normalVector, Strength * ((Radius + Ramp - distance) / Ramp));
                 }
             }
         }

@@ -23,7 +23,10 @@ public class SolarSystemCameraManager : MonoBehaviour {
 	}
     public void Regenerate()
     {
-        // Each call makes new screen-sized textures with a 24-bit depth buffer.
+        // Each call destroys the textures of the last call and makes new screen-sized ones with a
+        // 24-bit depth buffer.
+        Destroy(SkyCam.targetTexture);
+        Destroy(PlanetsCam.targetTexture);
         RenderTexture SkyTexture = new RenderTexture(Screen.width, Screen.height, 24);
         SkyCam.targetTexture = SkyTexture;
 

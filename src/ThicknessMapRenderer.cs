@@ -136,7 +136,7 @@ public class ThicknessMapRenderer : MonoBehaviour
             for (int j = 0; j < Size; j++)
             {
                 Color c = generatedTexture.GetPixel(i, j);
-                float normalizedThickness = savedRays[i, j].thickness / greatestThickness;
+                float normalizedThickness = greatestThickness > 0 ? savedRays[i, j].thickness / greatestThickness : 0;
                 generatedTexture.SetPixel(i, j, new Color(normalizedThickness, c.g, c.b, c.a));
             }
         }

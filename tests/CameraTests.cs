@@ -55,6 +55,11 @@ public class CameraTests
         Assert.Same(sky, manager.CombinationMaterial.GetTexture("_Atmosphere"));
         Assert.Same(manager.PlanetsCam.targetTexture, manager.CombinationMaterial.GetTexture("_Planets"));
         Assert.Equal((1280f, 720f), (manager.CombinationMaterial.GetFloat("_Width"), manager.CombinationMaterial.GetFloat("_Height")));
+        Texture planets = manager.PlanetsCam.targetTexture;
+        Screen.SetResolution(1920, 1080, false);
+        Scenes.Run(1);
+        Assert.False(sky);
+        Assert.False(planets);
     }
 
     [Fact]

@@ -43,6 +43,13 @@ public class MeshNodeTests
 
         Assert.Equal("Cone Cylinder", Names(run.selector));
         Assert.All(run.selector.P_Output.meshes, m => Assert.Equal("Gold", m.mat.name));
+        // A linked node with no material, or an output with no node, leaves the copies their own.
+        foreach (AXParameter bare in new[] { Scenes.Output("Bare", AXParameter.DataType.MaterialTool), new AXParameter(AXParameter.DataType.MaterialTool, AXParameter.ParameterType.Output, "Loose") })
+        {
+            Scenes.Link(run.selector, "Override Material", bare);
+            Scenes.Generate(run.selector);
+            Assert.All(run.selector.P_Output.meshes, m => Assert.Equal("Plain", m.mat.name));
+        }
         Assert.Equal("SelectedMesh", run.old.P_SelectedMesh.Name);
         Assert.Equal("Cone Cylinder", Names(run.old));
     }

@@ -47,11 +47,11 @@ public class PuzzlefishTests
     }
 
     [Fact]
-    public void WallPushesFullyWithinRadiusAndBehindAndByTheRampBeyond()
+    public void WallPushesFullyWithinRadiusAndBehindAndLessAcrossTheRamp()
     {
         PuzzlefishWall wall = Scenes.PuzzlefishWall();
 
-        Assert.Equal(new[] { 1f, 0.5f, 0f, 1f }, wall.Owner.Fish.Select(f => (float)System.Math.Round(Vector3.Dot(f.Velocity, wall.normalVector), 3)));
+        Assert.Equal(new[] { 1f, 0.75f, 0.5f, 0f, 1f }, wall.Owner.Fish.Select(f => (float)System.Math.Round(Vector3.Dot(f.Velocity, wall.normalVector), 3)));
     }
 
     [Fact]

@@ -152,8 +152,11 @@ namespace AX.Generators{
 					AXMesh resultMesh=selectedParam.meshes[i].Clone();
 					if (this.P_MaterialTool!=null) {
 						if (this.P_MaterialTool.DependsOn!=null) {
-							// The override material replaces the material of every copied mesh.
-							resultMesh.mat=this.P_MaterialTool.DependsOn.parametricObject.axMat.mat;
+							// The override material replaces the material of every copied mesh; a linked
+							// node with no material leaves the copy its own.
+							AXParametricObject materialPO=this.P_MaterialTool.DependsOn.parametricObject;
+							if (materialPO!=null && materialPO.axMat!=null && materialPO.axMat.mat!=null)
+								resultMesh.mat=materialPO.axMat.mat;
 						}
 					}
 					resultMeshes.Add(resultMesh);
