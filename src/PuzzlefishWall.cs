@@ -43,8 +43,8 @@ public class PuzzlefishWall : MonoBehaviour {
                 else
                 {
                     // Linear ramp down from full Strength at Radius: with Radius 5, Ramp 2 and
-                    // distance 6, the fish gets half of Strength. With Ramp 0 this branch never runs, so there is no division by
-                    // zero.
+                    // distance 6, the fish gets half of Strength. With Ramp 0 this branch never
+                    // runs, so there is no division by zero.
                     fish.ApplyImpulse(fish.transform.position + normalVector, Strength * ((Radius + Ramp - distance) / Ramp));
                 }
             }
