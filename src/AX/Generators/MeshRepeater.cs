@@ -180,13 +180,13 @@ namespace AX.Generators{
 			if (this.P_StepScaleZ == null) this.StepScaleZ = 0;
 			else this.StepScaleZ = this.P_StepScaleZ.FloatVal;
 			if (this.P_Radius == null) this.Radius = 0f;
-			else this.Radius = Mathf.Max(0, (float)this.P_Radius.FloatVal);
+			else this.Radius = Mathf.Max(0, this.P_Radius.FloatVal);
 			if (this.P_RadiusStep == null) this.RadiusStep = 0f;
-			else this.RadiusStep = Mathf.Max(0, (float)this.P_RadiusStep.FloatVal);
+			else this.RadiusStep = Mathf.Max(0, this.P_RadiusStep.FloatVal);
 			if (this.P_StartAngle == null) this.StartAngle = 0f;
 			else this.StartAngle = this.P_StartAngle.FloatVal;
 			if (this.P_StepAngle == null) this.StepAngle = 0;
-			else this.StepAngle = (float)this.P_StepAngle.FloatVal;
+			else this.StepAngle = this.P_StepAngle.FloatVal;
 			if (this.P_RepeatCount == null) this.repeatCount = 1;
 			else this.repeatCount = Mathf.Max(1,this.P_RepeatCount.IntVal);
 			if (this.P_IgnoreEmpty == null) this.ignoreEmpty = false;
